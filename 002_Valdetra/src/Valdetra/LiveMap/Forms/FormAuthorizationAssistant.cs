@@ -1,0 +1,257 @@
+/*
+ * Collects a request URL, content type, HTTP method and newline-separated name=value lines, then
+ * sends them through LiveMapsUtils.MyHttpRequest and keeps any non-empty response as the token.
+ * Load fills labels, list items, defaults and tooltips from resources. OK validates the parameters
+ * first, then the URL and content type. Only a non-empty response sets the result fields and
+ * closes the form. Because ButtonOK carries DialogResult.OK, FormClosing cancels any OK close
+ * until m_bInputValidated has been set.
+ */
+using System;
+using System.Windows.Forms;
+using Valdetra.Common.Properties;
+
+namespace Valdetra.LiveMap.Forms
+{
+    public partial class FormAuthorizationAssistant : Form
+    {
+        /// <summary>
+        /// Holds the response body of the last request that returned text. No failed attempt writes
+        /// to it.
+        /// </summary>
+        public string m_sToken;
+
+        /// <summary>
+        /// Becomes true only in ButtonOK_Click after a non-empty response. The closing handler
+        /// reads it to let an OK result through.
+        /// </summary>
+        public bool m_bInputValidated;
+        /// <summary>
+        /// Copied from TextBoxUserKeyWord only on success, so otherwise it keeps whatever value it
+        /// already had.
+        /// </summary>
+        public string m_sKeyWord;
+
+        public FormAuthorizationAssistant()
+        {
+            InitializeComponent();
+            m_bInputValidated = false;
+        }
+
+        protected void PopulateFields()
+        {
+            LabelListBoxRequestMethod.Text = Resources.LiveMaps_AuthorizationAssistLabel_RequestMethod;
+            LabelTextBoxUserParams.Text = Resources.LiveMaps_AuthorizationAssistLabel_UserParams;
+            LabelTextBoxContentType.Text = Resources.LiveMaps_AuthorizationAssistLabel_ContentType;
+            LabelRequestUrl.Text = Resources.LiveMaps_AuthorizationAssistLabel_RequestUrl;
+
+            ListBoxRequestMethod.Items.Add(Resources.LiveMaps_AuthorizationAssistListBox_RequestType_POST);
+            ListBoxRequestMethod.Items.Add(Resources.LiveMaps_AuthorizationAssistListBox_RequestType_GET);
+            ListBoxRequestMethod.Items.Add(Resources.LiveMaps_AuthorizationAssistListBox_RequestType_DELETE);
+            ListBoxRequestMethod.Items.Add(Resources.LiveMaps_AuthorizationAssistListBox_RequestType_PUT);
+
+            // FindStringExact returns -1 when no item matches, which leaves the list with no
+            // selection. The lookup uses the same resource string that was added above.
+            int index = ListBoxRequestMethod.FindStringExact(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssistListBox_RequestType_POST);
+            ListBoxRequestMethod.SelectedIndex = index;
+
+            ButtonOK.Text = Valdetra.Common.Properties.Resources.Ok;
+            ButtonCancel.Text = Valdetra.Common.Properties.Resources.Cancel;
+
+            this.Text = Valdetra.Common.Properties.Resources.LiveMapsForm_ConfigurableMapProviderEdit_ButtonAuthorizationAssist;
+
+            // set some defaults
+            TextBoxRequestContentType.Text = "application/x-www-form-urlencoded";
+
+            LabelUserKeyWord.Text = Resources.LiveMaps_AuthorizationAssistLabel_UserKeyName;
+            TextBoxUserKeyWord.Text = Resources.LiveMaps_AuthorizationAssistListBox_UserKeyName_Token;
+
+            ToolTipAuthAssist.SetToolTip(this.TextBoxUrl, Resources.LiveMaps_AuthorizationAssist_ToolTip_Url);
+            ToolTipAuthAssist.SetToolTip(this.TextBoxRequestContentType, Resources.LiveMaps_AuthorizationAssist_ToolTip_ContentType);
+            ToolTipAuthAssist.SetToolTip(this.TextBoxUserParam, Resources.LiveMaps_AuthorizationAssist_ToolTip_ParameterList);
+            ToolTipAuthAssist.SetToolTip(this.ListBoxRequestMethod, Resources.LiveMaps_AuthorizationAssist_ToolTip_RequestMethod);
+            ToolTipAuthAssist.SetToolTip(this.TextBoxUserKeyWord, Resources.LiveMaps_AuthorizationAssist_ToolTip_Keyword);
+        }
+
+
+        private void ButtonOK_Click(object sender, EventArgs e)
+        {
+            string userInputList = TextBoxUserParam.Text;
+            string sOutput = string.Empty;
+
+            // The parameters are checked before anything else, and sOutput receives the
+            // query-style string that is then sent as the request body.
+            if (ParameterInputFormatIsValid(userInputList, ref sOutput))
+            {
+                if (RequestUrlIsValid() && ContentTypeIsValid())
+                {
+                    string method = ((string)ListBoxRequestMethod.SelectedItem);
+                    string sResult = SendRequest(TextBoxUrl.Text, sOutput, method, TextBoxRequestContentType.Text);
+                    // An empty result covers both a WebException and a response whose body is
+                    // empty. In either case the dialog stays open so the user can correct the
+                    // input.
+                    if (sResult.Length == 0)
+                    {
+                        MessageBox.Show(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_RequestFailed, Valdetra.Common.Properties.Resources.LiveMapsForm_ConfigurableMapProviderEdit_ButtonAuthorizationAssist, MessageBoxButtons.OK);
+                    }
+                    else
+                    {
+                        m_sKeyWord = TextBoxUserKeyWord.Text;
+                        m_bInputValidated = true;
+                        // The flag is set before Close so that FormClosing does not cancel this
+                        // closure.
+                        this.Close();
+                    }
+                }
+                else
+                {
+                    MessageBox.Show(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_InvalidRequestUrl, Valdetra.Common.Properties.Resources.LiveMapsForm_ConfigurableMapProviderEdit_ButtonAuthorizationAssist, MessageBoxButtons.OK);
+                }
+            }
+            else
+            {
+                MessageBox.Show(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_UserParamListInvalid_part0
+                    + System.Environment.NewLine
+                    + Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_UserParamListInvalid_part1
+                    + System.Environment.NewLine
+                    + Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_UserParamListInvalid_part2
+                    + System.Environment.NewLine
+                    + Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssist_UserParamListInvalid_part3
+                    , Resources.LiveMapsForm_ConfigurableMapProviderEdit_ButtonAuthorizationAssist, MessageBoxButtons.OK);
+            }
+        }
+
+        private void ButtonCancel_Click(object sender, EventArgs e)
+        {
+            this.Close();
+        }
+
+        private bool ParameterInputFormatIsValid(string sInput, ref string sOutput)
+        {
+            int Count = 0;
+            // Input without a newline is never parsed, so Count stays 0 and the method returns
+            // false. A single name=value line is therefore rejected unless a line break follows
+            // it.
+            if (sInput.Contains(System.Environment.NewLine))
+            {
+                string outputparams = string.Empty;
+                string[] userPair = sInput.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
+                Count = userPair.Length;
+                int IterationCount = 0;
+
+                foreach (string s in userPair)
+                {
+                    // A blank line ends parsing instead of being skipped, so any lines after it
+                    // are ignored, and sOutput keeps what was built so far.
+                    if (s.Equals(System.Environment.NewLine) || string.IsNullOrEmpty(s) || string.IsNullOrWhiteSpace(s))
+                    {
+                        IterationCount++;
+                        break;
+                    }
+
+                    if (s.Contains("="))
+                    {
+                        // Example: a=1, a newline and b=x y split into two lines, so Count is 2.
+                        // The first line appends a= 1&. The second line is at the last index and
+                        // appends b= x%20y, giving ?a= 1&b= x%20y. Only the value is escaped; the
+                        // name and the space after = stay as typed.
+                        string[] sPair = s.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+
+                        // The & separator is left off only for the final split line. With input
+                        // ending in a newline, the last element is empty, so the pair before it
+                        // keeps a trailing &.
+                        if (IterationCount == Count - 1)
+                            outputparams += sPair[0] + "= " + Uri.EscapeDataString(sPair[1]);
+                        else
+                            outputparams += sPair[0] + "= " + Uri.EscapeDataString(sPair[1]) + "&";
+
+                        IterationCount++;
+
+                        // Rewritten after every line, so it always holds ? followed by all pairs
+                        // processed so far.
+                        sOutput = "?" + outputparams;
+                    }
+                    else
+                        return false;
+                }
+            }
+
+            // Count is the number of split lines, which is at least 2 whenever a newline was
+            // present. Reaching this point after parsing therefore always returns true.
+            return Count > 0;
+        }
+
+        private bool RequestUrlIsValid()
+        {
+            bool valid = false;
+            if (TextBoxUrl.Text.Length > 0 && TextBoxUrl.Text.StartsWith("http"))
+            {
+                // expect some filled in value even if bogus
+                // we simply count fields
+                int fieldCount = TextBoxUrl.Text.Split(new char[] { '.' }).Length - 1;
+                int serverFieldCount = TextBoxUrl.Text.Split(new char[] { '/' }).Length - 1;
+                if (fieldCount >= 1 && serverFieldCount >= 3)
+                    valid = true;
+            }
+            return valid;
+        }
+
+        private bool ContentTypeIsValid()
+        {
+            return TextBoxRequestContentType.Text.Length > 0;
+        }
+
+        private string SendRequest(string sUrl, string sParameterList, string sMethod, string sContentType)
+        {
+            string sResult = string.Empty;
+            sResult = LiveMapsUtils.MyHttpRequest(sUrl, sParameterList, sMethod, sContentType);
+            // Only a non-empty response overwrites m_sToken, so a failed retry leaves the token
+            // from an earlier success in place.
+            if (sResult.Length > 0)
+            {
+                m_sToken = sResult;
+                return sResult;
+            }
+            return string.Empty;
+        }
+
+        private void FormAuthorizationAssistant_Load(object sender, EventArgs e)
+        {
+            PopulateFields();
+        }
+
+        private void FormAuthorizationAssistant_KeyPress(object sender, KeyPressEventArgs e)
+        {
+            // Character 13 is carriage return, so Enter key presses that reach the form are marked
+            // handled.
+            if (e.KeyChar == (char)13)
+                e.Handled = true;
+        }
+
+        protected override bool ProcessKeyPreview(ref Message m)
+        {
+            return base.ProcessKeyPreview(ref m);
+        }
+
+        //  method fixes issue with first display being at top left rather than center form
+        private void FormAuthorizationAssistant_Shown(object sender, EventArgs e)
+        {
+            // Moves the dialog to the owner's top-left corner. This reads Owner, so the form must
+            // be shown with an owner.
+            Top = Owner.Top;
+            Left = Owner.Left;
+        }
+
+        private void FormAuthorizationAssistant_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            // when button OK is pressed, form will still close from use clicking OK
+            // we don't want that to happen, so cancel it
+            // only the button flow will allow the OK'ed closure
+            if (!m_bInputValidated && this.DialogResult == DialogResult.OK)
+            {
+                // Any close whose DialogResult is not OK, such as one from ButtonCancel, is never
+                // blocked here.
+                e.Cancel = true;
+            }
+        }
+    }
+}

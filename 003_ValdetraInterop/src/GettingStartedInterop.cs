@@ -1,0 +1,39 @@
+/*
+ * Forwards the wizard and PDF calls to one getting-started implementation, which
+ * GettingStartedService creates when this object is built. The wizard result is copied field by
+ * field into a new WizardResultInterop, so the caller gets a COM-visible object rather than the
+ * inner IWizardResult.
+ */
+using Valdetra.GettingStarted;
+
+namespace Valdetra.Interop
+{
+    class GettingStartedInterop : IGettingStartedInterop
+    {
+        private readonly GettingStarted.Abstract.IGettingStarted gettingStarted;
+        
+        public GettingStartedInterop()
+        {
+            GettingStartedService gettingStartedService = new GettingStartedService();
+            gettingStarted = gettingStartedService.CreateInstance();
+        }
+
+        public IWizardResultInterop DisplayGettingStartedWinzardDlg(int hWnd, WizardModuleInterop module, bool displayAgain)
+        {
+            // The module and displayAgain values are passed through unchanged, and this wrapper
+            // does no mapping.
+            IWizardResult result = gettingStarted.DisplayGettingStartedWinzardDlg(hWnd, module, displayAgain);
+            return new WizardResultInterop
+            {
+                Command = result.Command,
+                DisplayAgain = result.DisplayAgain,
+                Options = result.Options
+            };
+        }
+
+        public void OpenPdfForFile(string projectPath)
+        {
+            gettingStarted.OpenPdfForFile(projectPath);
+        }
+    }
+}
