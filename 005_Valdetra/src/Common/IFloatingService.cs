@@ -101,6 +101,9 @@ namespace Valdetra.Common
         None,
         Reconnect,
         ReturnLicense,
-        Retry
+        Retry,
+        Shutdown,
+        CloseClient,
+        CloseApplication
     }
 }

@@ -85,6 +85,8 @@ namespace Valdetra.Common.Events
         Error,
         Log,
         Debug,
-        None
+        None,
+        Informational,
+        Success
     }
 }

@@ -6,5 +6,5 @@ using System.ServiceModel.Channels;
 
 namespace Valdetra.Common.Helpers
 {
-	public enum ServerState { Stopped, Running, Error, NotStarted }
+	public enum ServerState { Stopped, Running, Error, NotStarted, Closed, Started }
 }
