@@ -84,7 +84,7 @@ namespace Valdetra.GettingStarted.Data
                     {
                         // Example: Folder Roads and Name Demo.prj in a listing stored in X give
                         // X\Roads\Demo.prj.
-                        project.ProjectFilePath = Path.Combine(folderDir, project.Folder + "\\" + project.Name);
+                        project.ProjectFilePath = Path.Combine(folderDir, project.Folder, project.Name);
 
                         if (File.Exists(project.ProjectFilePath))
                             yield return project;
