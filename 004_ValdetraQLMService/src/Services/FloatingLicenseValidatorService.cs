@@ -16,7 +16,6 @@ namespace Valdetra.QLM.Service.Services
     using Common.Properties;
     using Common.Services;
     using Helpers;
-    using QLM.Entities;
     using QLM.Helpers;
 
     internal class FloatingLicenseValidatorService : IDisposable
@@ -247,7 +246,7 @@ namespace Valdetra.QLM.Service.Services
                 {
                     this.OnLog("Unable to add application " + appName, Verbosity.Debug);
                 }
-                msg = string.Format(Resources.Registration_was_successful_for_0_1, appName, node.ComputerName);
+                msg = string.Format(Resources.Registration_was_successful_for_0_1, appName, 1, node.ComputerName);
             }
             else
             {

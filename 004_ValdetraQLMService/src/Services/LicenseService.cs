@@ -160,10 +160,10 @@ namespace Valdetra.QLM.Service.Services
                     OnLog($"validation excp: null ref - {ex.Message}", Verbosity.Error);
                     throw new NullReferenceException(ex.Message, ex);
                 }
-                catch (QLM.Common.LicenseManagerException ex)
+                catch (Valdetra.QLM.Services.LicenseManagerException ex)
                 {
                     OnLog($"validation excp: lmex - {ex.Message}", Verbosity.Error);
-                    throw new QLM.Common.LicenseManagerException(ex.Message, ex);
+                    throw new Valdetra.QLM.Services.LicenseManagerException(ex.Message, ex);
                 }
                 catch (Exception ex)
                 {
