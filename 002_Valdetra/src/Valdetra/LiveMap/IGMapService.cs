@@ -2,6 +2,10 @@ using System;
 
 namespace Valdetra.LiveMap
 {
+    /// <summary>
+    /// Callback shape for reporting a failure as a numeric code plus a text detail.
+    /// </summary>
+    public delegate void MapProviderErrorCallBack(int iErrorCode, string sErrorDetail);
 
     /// <summary>
     /// Interface for GMapService.

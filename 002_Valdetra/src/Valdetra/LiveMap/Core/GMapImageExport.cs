@@ -177,7 +177,7 @@ namespace Valdetra.LiveMap.Core
                         double proporin = ((double)iCounter) / iTotalBitmaps;
                         int prop = (int)(100 * proporin);
 
-                        progress.Report(prop);
+                        ((IProgress<int>)progress).Report(prop);
                     }
 
                     input.Add(inputinner);
