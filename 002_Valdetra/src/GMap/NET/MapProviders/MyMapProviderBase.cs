@@ -79,7 +79,16 @@ namespace GMap.NET.MapProviders
         }
         protected void LogTileMapRetrievalError()
         {            
-
+            lock (placeholderLock)
+            {
+                if (oLogFile == null)
+                {
+                    string sFolder = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Valdetra"), "Gmap");
+                    Directory.CreateDirectory(sFolder);
+                    oLogFile = new LogFile(Path.Combine(sFolder, "GmapLog.txt"));
+                }
+            }
+            oLogFile.Write("Tile retrieval failed: " + customURL, true, LogFile.ePriority.eError);
         }
          /// <summary>
          /// Reading returns the stored text and resets it to empty, so a second read straight
@@ -94,7 +103,7 @@ namespace GMap.NET.MapProviders
         }
         public void HandleWebException(Exception e)
         {
-
+            LastRequestException = e.Message;
         }
     }
 }
