@@ -392,8 +392,8 @@ namespace Valdetra.LiveMap.Core
         }
 
         /// <summary>
-        /// Tests substrings in a fixed order, and the first match wins. The exact name HereAPI maps
-        /// to HereCode, while any other name containing Here maps to Here. Null, empty or
+        /// Tests substrings in a fixed order, and the first match wins. The exact name HereCode maps
+        /// to HereCode, while any other name containing Here (HereAPI) maps to Here. Null, empty or
         /// unrecognised names give HereCode. Example: "1-Custom" passes the first four tests
         /// without a match and returns Configurable2.
         /// </summary>
@@ -423,7 +423,7 @@ namespace Valdetra.LiveMap.Core
                 {
                     ret = GMapForm.ProviderID.Configurable2;
                 }
-                else if (name.Equals("HereAPI"))
+                else if (name.Equals("HereCode"))
                 {
                     ret = GMapForm.ProviderID.HereCode;
                 }
