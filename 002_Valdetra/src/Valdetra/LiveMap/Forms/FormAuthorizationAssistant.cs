@@ -98,7 +98,9 @@ namespace Valdetra.LiveMap.Forms
                         m_sKeyWord = TextBoxUserKeyWord.Text;
                         m_bInputValidated = true;
                         // The flag is set before Close so that FormClosing does not cancel this
-                        // closure.
+                        // closure. Where setting the button's OK already ran FormClosing (Mono),
+                        // that OK was cancelled, so it is given again.
+                        this.DialogResult = DialogResult.OK;
                         this.Close();
                     }
                 }
