@@ -466,7 +466,7 @@ namespace Valdetra.LiveMap.Core
             StreamWriter sw = new StreamWriter(File.Create(path));
             for (long x = minX; x <= maxX; ++x)
             {
-                for (long y = minY; y < maxY; ++y)
+                for (long y = minY; y <= maxY; ++y)
                 {
                     // The four tile origins around tile (x,y), used with their names as they
                     // stand: bl is the tile's own origin, tr is the next tile in x, tl is the next
