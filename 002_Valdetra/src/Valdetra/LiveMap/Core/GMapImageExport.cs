@@ -559,8 +559,8 @@ namespace Valdetra.LiveMap.Core
         }
 
         /// <summary>
-        /// Saves oResult beside path with the extension replaced. Returns the written file name, or
-        /// an EXPORT_ERROR message instead of throwing.
+        /// Saves oResult beside path with the extension replaced, as JPEG for ".jpg". Returns the
+        /// written file name, or an EXPORT_ERROR message instead of throwing.
         /// </summary>
         public string SaveImage(string path, string extension)
         {
@@ -570,7 +570,7 @@ namespace Valdetra.LiveMap.Core
 
             try
             {
-                oResult.Save(outputFilename, imageSaveFormat);
+                oResult.Save(outputFilename, extension == ".jpg" ? ImageFormat.Jpeg : imageSaveFormat);
             }
             catch (Exception)
             {
