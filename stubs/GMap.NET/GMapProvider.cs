@@ -50,10 +50,19 @@ namespace GMap.NET.MapProviders
             {
                 request.Referer = RefererUrl;
             }
-            using (WebResponse response = request.GetResponse())
-            using (Stream stream = response.GetResponseStream())
+            try
             {
-                return FromStream(stream);
+                using (WebResponse response = request.GetResponse())
+                using (Stream stream = response.GetResponseStream())
+                {
+                    return FromStream(stream);
+                }
+            }
+            catch (WebException e)
+            {
+                // The refusal's own response is closed so its connection is freed.
+                e.Response?.Close();
+                throw;
             }
         }
 
