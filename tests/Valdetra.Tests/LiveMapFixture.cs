@@ -156,8 +156,14 @@ namespace Valdetra.Tests
 
         public static void Click(Form form, string button)
         {
-            form.BeginInvoke(new Action(() => (form.Controls.Find(button, true).SingleOrDefault() as Button
-                ?? form.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button)).PerformClick()));
+            form.BeginInvoke(new Action(() =>
+            {
+                if (form.Visible)
+                {
+                    (form.Controls.Find(button, true).SingleOrDefault() as Button
+                        ?? form.Controls.OfType<Button>().Single(b => b.Text.Replace("&", "") == button)).PerformClick();
+                }
+            }));
         }
     }
 }

@@ -80,7 +80,11 @@ namespace Valdetra.Tests
             {
                 Drive(() => path = new GMapService(refused[0], refused[1]).ShowDlg(0), form =>
                 {
-                    messages.Add((string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form));
+                    string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                    if (messages.LastOrDefault() != text)
+                    {
+                        messages.Add(text);
+                    }
                     Click(form, "OK");
                 });
                 Assert.Equal("", path);
@@ -253,7 +257,11 @@ namespace Valdetra.Tests
             Assert.EndsWith("terrain.png", path);
             Assert.True(File.Exists(Path.ChangeExtension(path, ".pgw")));
             string[] points = File.ReadAllLines(Path.ChangeExtension(path, ".txt"));
-            Assert.True(points.Length > 1000);
+            using (Bitmap terrain = new Bitmap(path))
+            {
+                // Every tenth pixel of every tile, both ways: 26 x 26 points a tile.
+                Assert.Equal(terrain.Width / 256 * (terrain.Height / 256) * 26 * 26, points.Length);
+            }
             foreach (string point in points.Where((p, i) => i % 97 == 0))
             {
                 double[] v = point.Split(' ').Skip(1).Select(s => double.Parse(s, CultureInfo.InvariantCulture)).ToArray();
