@@ -177,7 +177,7 @@ namespace Valdetra.LiveMap.Core
                         double proporin = ((double)iCounter) / iTotalBitmaps;
                         int prop = (int)(100 * proporin);
 
-                        progress.Report(prop);
+                        ((IProgress<int>)progress).Report(prop);
                     }
 
                     input.Add(inputinner);
@@ -466,7 +466,7 @@ namespace Valdetra.LiveMap.Core
             StreamWriter sw = new StreamWriter(File.Create(path));
             for (long x = minX; x <= maxX; ++x)
             {
-                for (long y = minY; y < maxY; ++y)
+                for (long y = minY; y <= maxY; ++y)
                 {
                     // The four tile origins around tile (x,y), used with their names as they
                     // stand: bl is the tile's own origin, tr is the next tile in x, tl is the next
@@ -559,8 +559,8 @@ namespace Valdetra.LiveMap.Core
         }
 
         /// <summary>
-        /// Saves oResult beside path with the extension replaced. Returns the written file name, or
-        /// an EXPORT_ERROR message instead of throwing.
+        /// Saves oResult beside path with the extension replaced, as JPEG for ".jpg". Returns the
+        /// written file name, or an EXPORT_ERROR message instead of throwing.
         /// </summary>
         public string SaveImage(string path, string extension)
         {
@@ -570,7 +570,7 @@ namespace Valdetra.LiveMap.Core
 
             try
             {
-                oResult.Save(outputFilename, imageSaveFormat);
+                oResult.Save(outputFilename, extension == ".jpg" ? ImageFormat.Jpeg : imageSaveFormat);
             }
             catch (Exception)
             {
