@@ -5,6 +5,7 @@
  * inner IWizardResult.
  */
 using Valdetra.GettingStarted;
+using Valdetra.GettingStarted.Data;
 
 namespace Valdetra.Interop
 {
@@ -20,12 +21,12 @@ namespace Valdetra.Interop
 
         public IWizardResultInterop DisplayGettingStartedWinzardDlg(int hWnd, WizardModuleInterop module, bool displayAgain)
         {
-            // The module and displayAgain values are passed through unchanged, and this wrapper
-            // does no mapping.
-            IWizardResult result = gettingStarted.DisplayGettingStartedWinzardDlg(hWnd, module, displayAgain);
+            // The module is cast to WizardModule, whose members are in the same order, and
+            // displayAgain is passed through unchanged.
+            IWizardResult result = gettingStarted.DisplayGettingStartedWinzardDlg(hWnd, (WizardModule)module, displayAgain);
             return new WizardResultInterop
             {
-                Command = result.Command,
+                Command = (WizardCommandInterop)result.Command,
                 DisplayAgain = result.DisplayAgain,
                 Options = result.Options
             };

@@ -41,10 +41,10 @@ namespace Valdetra.Interop
         public bool EvaluationExpired { get { return licenseValidator.EvaluationExpired; } }
 
         /// <summary>
-        /// The validator's value is returned as it is, with no mapping to LicenseTypesInterop done
-        /// here.
+        /// The validator's value is cast to LicenseTypesInterop, whose members are in the same
+        /// order.
         /// </summary>
-        public LicenseTypesInterop QlmLicenseType { get { return licenseValidator.QlmLicenseType; } }
+        public LicenseTypesInterop QlmLicenseType { get { return (LicenseTypesInterop)licenseValidator.QlmLicenseType; } }
         public bool IsMaintenancePlanActive()
         {
                 return this.licenseValidator.IsMaintenancePlanActive();

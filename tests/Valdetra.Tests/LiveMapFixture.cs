@@ -49,7 +49,6 @@ namespace Valdetra.Tests
 
         public void Dispose()
         {
-            ui.Invoke(new Action(Application.ExitThread));
             Server.Stop();
             // Images left to the finalizer while the test domain unloads crash Mono's GDI+.
             GC.Collect();
@@ -72,7 +71,7 @@ namespace Valdetra.Tests
 
         /// <summary>
         /// The one thread all the tests' dialogs run on, as in the program, where one thread owns the
-        /// message loop.
+        /// message loop. It serves every test class and lives until the test run ends.
         /// </summary>
         private static readonly Control ui = StartUiThread();
 

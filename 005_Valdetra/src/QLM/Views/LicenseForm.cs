@@ -13,25 +13,25 @@ namespace Valdetra.QLM.Views
     internal class LicenseForm : Form
     {
         private readonly ILicenseValidator validator;
-        private readonly Label stateLabel = new Label { Location = new Point(12, 12), Size = new Size(400, 40) };
-        private readonly TextBox keyTextBox = new TextBox { Name = "KeyTextBox", Location = new Point(12, 96), Width = 400 };
+        private readonly Label stateLabel = new Label { Location = new Point(12, 12), Size = new Size(400, 54) };
+        private readonly TextBox keyTextBox = new TextBox { Location = new Point(12, 110), Width = 400 };
 
         public LicenseForm(ILicenseValidator validator)
         {
             this.validator = validator;
             Text = Resources.ActivationKey;
-            ClientSize = new Size(424, 168);
+            ClientSize = new Size(424, 182);
             FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = MinimizeBox = ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
 
-            var activateButton = new Button { Name = "ActivateButton", Text = Resources.Activate, Location = new Point(256, 132) };
-            var cancelButton = new Button { Text = Resources.Cancel, Location = new Point(337, 132), DialogResult = DialogResult.Cancel };
+            var activateButton = new Button { Text = Resources.Activate, Location = new Point(256, 146) };
+            var cancelButton = new Button { Text = Resources.Cancel, Location = new Point(337, 146), DialogResult = DialogResult.Cancel };
             activateButton.Click += (s, e) => ActivateKey();
             Controls.AddRange(new Control[]
             {
                 stateLabel,
-                new Label { Text = Resources.EnterYourActivationKey, Location = new Point(12, 56), Size = new Size(400, 36) },
+                new Label { Text = Resources.EnterYourActivationKey, Location = new Point(12, 70), Size = new Size(400, 36) },
                 keyTextBox, activateButton, cancelButton
             });
             AcceptButton = activateButton;
