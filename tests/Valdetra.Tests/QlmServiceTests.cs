@@ -217,6 +217,37 @@ namespace Valdetra.Tests
         }
 
         [Fact]
+        public void ConnectRegistersThisComputerWithTheFloatingServerAsANetworkLicense()
+        {
+            FloatingServer server = GrantedFloatingServer(out FloatingLicenseValidatorService floating);
+            int port = new NetworkLicenseValidatorService().GetAvailablePort();
+            var host = new ServiceHost(server, new Uri("net.tcp://localhost:" + port + "/FloatingService"));
+            host.AddServiceEndpoint(typeof(IFloatingService), new NetTcpBinding(SecurityMode.None, true), "tcp");
+            host.Open();
+            try
+            {
+                ILicenseValidator validator = new LicenseValidatorService().CreateInstance();
+                validator.Init(Constants.CurrentRoadEngVersion);
+
+                Assert.True(validator.Connect("localhost", port), validator.ErrorMessage);
+                Assert.True(validator.IsLicenseValid);
+                Assert.Equal(Valdetra.QLM.Core.LicenseTypes.Network, validator.QlmLicenseType);
+                Assert.Equal(new[] { 4, 9 }, validator.GetFeatures());
+                Assert.Equal(Environment.MachineName, floating.Nodes.Single().ComputerName);
+                Assert.True(validator.VerifyLicense());
+                Assert.True(validator.IsMaintenancePlanActive());
+
+                validator.Close();
+                Assert.Empty(floating.Nodes);
+                Assert.False(validator.IsLicenseValid);
+            }
+            finally
+            {
+                host.Close();
+            }
+        }
+
+        [Fact]
         public void FloatingServerLendsASeatOfflineAndTakesItBack()
         {
             FloatingServer server = GrantedFloatingServer(out FloatingLicenseValidatorService floating);
