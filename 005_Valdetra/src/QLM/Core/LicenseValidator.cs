@@ -56,6 +56,7 @@ namespace Valdetra.QLM.Core
         private int serverPort;
         private int borrowNumOfDays;
         private string activationKey = string.Empty;
+        private string computerId;
         private int[] features = new int[0];
         private int simulatedDays;
         private bool isDongleInitialized;
@@ -105,17 +106,23 @@ namespace Valdetra.QLM.Core
 
         private DateTime Today => DateTime.Today.AddDays(simulatedDays);
 
+        /// <summary>
+        /// Read from the settings once, and made and written there when missing.
+        /// </summary>
         private string ComputerId
         {
             get
             {
-                string id = settings.Read(ComputerIdKey, SettingsSection);
-                if (string.IsNullOrEmpty(id))
+                if (string.IsNullOrEmpty(computerId))
                 {
-                    id = Guid.NewGuid().ToString();
-                    Write(ComputerIdKey, id);
+                    computerId = settings.Read(ComputerIdKey, SettingsSection);
                 }
-                return id;
+                if (string.IsNullOrEmpty(computerId))
+                {
+                    computerId = Guid.NewGuid().ToString();
+                    Write(ComputerIdKey, computerId);
+                }
+                return computerId;
             }
         }
 
