@@ -160,8 +160,7 @@ namespace Valdetra.QLM.Core
                 return ValidateNetworkLicense();
             }
 
-            IsLicenseValid = LicenseServerClient().Send("verify", activationKey, ComputerId, out string answer);
-            ErrorMessage = IsLicenseValid ? string.Empty : answer;
+            IsLicenseValid = Ask("verify", activationKey, ComputerId, out _);
             return IsLicenseValid;
         }
 
@@ -372,20 +371,25 @@ namespace Valdetra.QLM.Core
                 Resources.Invalid_License, MessageBoxButtons.YesNo, MessageBoxIcon.Warning);
         }
 
-        private LicenseServerClient LicenseServerClient() => new LicenseServerClient(ProductName, ProductVersion);
+        /// <summary>
+        /// Sends a request to the license server; a refusal becomes the ErrorMessage.
+        /// </summary>
+        private bool Ask(string request, string key, string computerId, out string answer)
+        {
+            bool granted = new LicenseServerClient(ProductName, ProductVersion).Send(request, key, computerId, out answer);
+            ErrorMessage = granted ? string.Empty : answer;
+            return granted;
+        }
 
         /// <summary>
-        /// Sends a request to the license server and returns its answer; a refusal becomes the
-        /// ErrorMessage and a LicenseManagerException.
+        /// Asks the license server and returns its answer; a refusal throws LicenseManagerException.
         /// </summary>
         private string Request(string request, string key, string computerId)
         {
-            if (!LicenseServerClient().Send(request, key, computerId, out string answer))
+            if (!Ask(request, key, computerId, out string answer))
             {
-                ErrorMessage = answer;
                 throw new LicenseManagerException(answer);
             }
-            ErrorMessage = string.Empty;
             return answer;
         }
 
