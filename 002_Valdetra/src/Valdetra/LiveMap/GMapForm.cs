@@ -154,6 +154,15 @@ namespace Valdetra.LiveMap
             MyMapProviderBase[] modes;
             switch ((ProviderID)MapProviderHandler.ProviderIdFromName(runtimeArguments[0]))
             {
+                case ProviderID.Google:
+                    modes = new MyMapProviderBase[] { LibraryMapProvider.GoogleMap, LibraryMapProvider.GoogleSatelliteMap, null };
+                    break;
+                case ProviderID.Bing:
+                    modes = new MyMapProviderBase[] { LibraryMapProvider.BingMap, LibraryMapProvider.BingSatelliteMap, null };
+                    break;
+                case ProviderID.ArcGIS:
+                    modes = new MyMapProviderBase[] { LibraryMapProvider.ArcGISStreetMap, LibraryMapProvider.ArcGISSatelliteMap, null };
+                    break;
                 case ProviderID.MapTiler:
                     modes = new MyMapProviderBase[] { MapTilerMapProvider.Instance, MapTilerSatelliteMapProvider.Instance, MapTilerTerrainMapProvider.Instance };
                     break;
@@ -195,6 +204,8 @@ namespace Valdetra.LiveMap
             MapProviderEditFormInfo here = providerHandler.GetMapProvider((int)ProviderID.Here);
             HereMapProviderBase.App_ID = here.sActivationKey;
             HereMapProviderBase.App_Code = here.sSecondaryKey;
+            GoogleMapProvider.Instance.ApiKey = GoogleSatelliteMapProvider.Instance.ApiKey = providerHandler.GetMapProvider((int)ProviderID.Google).sActivationKey;
+            BingMapProvider.Instance.ClientKey = BingSatelliteMapProvider.Instance.ClientKey = providerHandler.GetMapProvider((int)ProviderID.Bing).sActivationKey;
             MapTilerMapProviderBase.DevKey = providerHandler.GetMapProvider((int)ProviderID.MapTiler).sActivationKey;
             UsgsMapProviderBase.DevKey = providerHandler.GetMapProvider((int)ProviderID.Usgs).sActivationKey;
             MapBox.Instance.MapKey = MapboxTerrain.Instance.MapKey = providerHandler.GetMapProvider((int)ProviderID.MapBox).sActivationKey;
@@ -325,6 +336,8 @@ namespace Valdetra.LiveMap
                 editForm.GetProviderHandler(ref providerHandler);
                 providerHandler.SaveToIniFile(ConfigurableMapProvider01.Instance.sIniFileName);
                 ApplyProviderSettings();
+                providerError = string.Empty;
+                LabelStatus.Text = string.Empty;
                 MapControl.ReloadMap();
             }
         }
