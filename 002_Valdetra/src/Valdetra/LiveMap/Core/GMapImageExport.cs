@@ -49,8 +49,8 @@ namespace Valdetra.LiveMap.Core
         private ImageFormat imageSaveFormat;
         public GMapProvider CurrentMapProvider;
         /// <summary>
-        /// Culture used to format numbers in the coordinate and world files; if left null, ToString
-        /// falls back to the current culture.
+        /// Culture used to format numbers in the coordinate, world and terrain files; if left null,
+        /// ToString falls back to the current culture.
         /// </summary>
         public CultureInfo oCulture;
         #endregion "member variables"
@@ -516,7 +516,7 @@ namespace Valdetra.LiveMap.Core
                             double height = -10000 + ((R * raster * raster) + (G * raster) + B) * 0.1;
                             LatLngUTMConverter converter = new LatLngUTMConverter("WGS 84");
                             
-                            sw.Write("v " + converter.ConvertLatLngToUtm(lat, lon).Easting.ToString()+" "+ converter.ConvertLatLngToUtm(lat, lon).Northing.ToString()+" "+ height.ToString());
+                            sw.Write("v " + converter.ConvertLatLngToUtm(lat, lon).Easting.ToString(oCulture)+" "+ converter.ConvertLatLngToUtm(lat, lon).Northing.ToString(oCulture)+" "+ height.ToString(oCulture));
                             sw.WriteLine();
                         }
                 }

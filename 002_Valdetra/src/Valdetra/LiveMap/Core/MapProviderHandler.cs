@@ -8,6 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Windows.Forms;
 using GMap.NET.MapProviders;
 using Valdetra.Common.Helpers;
@@ -131,8 +132,9 @@ namespace Valdetra.LiveMap.Core
                     inifile.Write("Name", this.sDisplayName, section);
                     inifile.Write("Url", this.sUrl, section);
                     // Bounds are stored as top,left,bottom,right; Read splits on commas in that
-                    // order. Both Format and Double.Parse use the current culture.
-                    string sbounds = string.Format("{0},{1},{2},{3}", this.dTop, this.dLeft, this.dBottom, this.dRight);
+                    // order. Both Format and Double.Parse use the invariant culture, whose
+                    // decimal point is no comma.
+                    string sbounds = string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", this.dTop, this.dLeft, this.dBottom, this.dRight);
                     inifile.Write("Bounds", sbounds, section);
                     break;
                 default:
@@ -173,10 +175,10 @@ namespace Valdetra.LiveMap.Core
                     if (!string.IsNullOrWhiteSpace(sbounds1))
                     {
                         string[] v1 = sbounds1.Split(new char[] { ',' });
-                        this.dTop = Double.Parse(v1[0]);
-                        this.dLeft = Double.Parse(v1[1]);
-                        this.dBottom = Double.Parse(v1[2]);
-                        this.dRight = Double.Parse(v1[3]);
+                        this.dTop = Double.Parse(v1[0], CultureInfo.InvariantCulture);
+                        this.dLeft = Double.Parse(v1[1], CultureInfo.InvariantCulture);
+                        this.dBottom = Double.Parse(v1[2], CultureInfo.InvariantCulture);
+                        this.dRight = Double.Parse(v1[3], CultureInfo.InvariantCulture);
                     }
                     iStatus = (this.sUrl.Length > 0) ? (int)ActiveStatus.AlwaysAvailable : (int)ActiveStatus.NotActivated;
                     break;
@@ -188,10 +190,10 @@ namespace Valdetra.LiveMap.Core
                     if (!string.IsNullOrWhiteSpace(sbounds2))
                     {
                         string[] v2 = sbounds2.Split(new char[] { ',' });
-                        this.dTop = Double.Parse(v2[0]);
-                        this.dLeft = Double.Parse(v2[1]);
-                        this.dBottom = Double.Parse(v2[2]);
-                        this.dRight = Double.Parse(v2[3]);
+                        this.dTop = Double.Parse(v2[0], CultureInfo.InvariantCulture);
+                        this.dLeft = Double.Parse(v2[1], CultureInfo.InvariantCulture);
+                        this.dBottom = Double.Parse(v2[2], CultureInfo.InvariantCulture);
+                        this.dRight = Double.Parse(v2[3], CultureInfo.InvariantCulture);
                     }
                     iStatus = (this.sUrl.Length > 0) ? (int)ActiveStatus.AlwaysAvailable : (int)ActiveStatus.NotActivated;
                     break;
