@@ -75,8 +75,19 @@ namespace Valdetra.Tests
                 });
             }
 
+            // GMap.NET's own Bing provider with the key from the settings: the tile under the
+            // position is asked by its quadkey, and here, unreachable, logged as failed.
+            new IniFile(ConfigurableMapProvider01.Instance.sIniFileName).Write("Bing", "bing-key", "ProviderKeys");
+            Drive(() => new GMapService("Bing", "Satellite").ShowDlg(0, 45.5, 15.5, 12), form =>
+            {
+                Assert.Same(LibraryMapProvider.BingSatelliteMap, Find<GMapControl>(form, "MapControl").MapProvider);
+                Click(form, "CancelBtn");
+            });
+            Assert.Contains("https://ecn.t1.tiles.virtualearth.net/tiles/a120230332002.jpeg?g=1&mkt=en&key=bing-key",
+                File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Valdetra", "Gmap", "GmapLog.txt")));
+
             List<string> messages = new List<string>();
-            foreach (string[] refused in new[] { new[] { "Bing", "Street" }, new[] { "USGS-beta", "Terrain" } })
+            foreach (string[] refused in new[] { new[] { "OpenStreetMap", "Street" }, new[] { "Google", "Terrain" } })
             {
                 Drive(() => path = new GMapService(refused[0], refused[1]).ShowDlg(0), form =>
                 {
@@ -119,6 +130,9 @@ namespace Valdetra.Tests
         public void ProviderSettingsRoundTripThroughTheIniFile()
         {
             string ini = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".ini");
+            // Under SetCulture("SPA") the decimal separator is a comma, as is the bounds' separator.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("es-ES");
             MapProviderHandler handler = new MapProviderHandler();
             handler.Init();
             handler.UpdateMapProviderInfo((int)GMapForm.ProviderID.Google, "", "", "google-key");
@@ -142,6 +156,7 @@ namespace Valdetra.Tests
             }
             finally
             {
+                CultureInfo.CurrentCulture = culture;
                 File.Delete(ini);
             }
         }
@@ -236,7 +251,20 @@ namespace Valdetra.Tests
             SetCustomUrl(fx.Url("/terrain/{0}/{1}/{2}.png"));
             bool saveClicked = false, saved = false;
             string path = null;
-            Drive(() => path = new GMapService("0-Custom", "Terrain").ShowDlg(0, 45.5, 15.5, 12), form =>
+            Drive(() =>
+            {
+                // terrain.txt takes the dialog's culture whatever the host's (SetCulture("SPA")).
+                CultureInfo culture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("es-ES");
+                try
+                {
+                    path = new GMapService("0-Custom", "Terrain").ShowDlg(0, 45.5, 15.5, 12);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = culture;
+                }
+            }, form =>
             {
                 if (form is GMapForm && !saveClicked)
                 {
