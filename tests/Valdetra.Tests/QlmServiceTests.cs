@@ -194,8 +194,8 @@ namespace Valdetra.Tests
                 server.ActivateNode(Payload("Other", "12", "RoadEng", "PC4", "id-4", "10.0.0.4")));
             Assert.False((bool)activate("RoadEng", "PC003", "13")[0]);
             Assert.Equal(new object[] { false, Resources.Node_information_is_invalid, (int)RequireAction.CloseClient }, activate("RoadEng", "", "12"));
-            Assert.Equal(new object[] { false, "Invalid data", RequireAction.Shutdown }, server.ActivateNode(Payload("Valdetra RoadEng", "12")));
-            Assert.Equal(new object[] { false, Resources.DecryptionError, RequireAction.None },
+            Assert.Equal(new object[] { false, "Invalid data", (int)RequireAction.Shutdown }, server.ActivateNode(Payload("Valdetra RoadEng", "12")));
+            Assert.Equal(new object[] { false, Resources.DecryptionError, (int)RequireAction.None },
                 server.ActivateNode(StringCipher.Encrypt("Valdetra RoadEng|12|RoadEng|PC5|id-5|10.0.0.5", "another secret")));
             Assert.Equal(2, floating.ActiveNodes);
             Assert.Equal(0, floating.AvailableNodes);

@@ -44,7 +44,7 @@ namespace Valdetra.QLM.Service.Services
                 {
                     message = "Invalid data";
                     OnLog(message);
-                    return new object[] { false, message, RequireAction.Shutdown };
+                    return new object[] { false, message, (int)RequireAction.Shutdown };
                 }
 
                 var activateKey = req[0];
@@ -67,12 +67,12 @@ namespace Valdetra.QLM.Service.Services
             catch (CryptographicException ex)
             {
                 OnLog(ex.Message);
-                return new object[] { false, Resources.DecryptionError, RequireAction.None };
+                return new object[] { false, Resources.DecryptionError, (int)RequireAction.None };
             }
             catch (Exception ex)
             {
                 OnLog(ex.Message);
-                return new object[] { false, Resources.InternalServerError, RequireAction.Shutdown, ex.Message };
+                return new object[] { false, Resources.InternalServerError, (int)RequireAction.Shutdown, ex.Message };
             }
         }
 
@@ -164,7 +164,7 @@ namespace Valdetra.QLM.Service.Services
             catch (CryptographicException ex)
             {
                 OnLog(ex.Message);
-                return new object[] { false, Resources.DecryptionError, RequireAction.None, ex.Message };
+                return new object[] { false, Resources.DecryptionError, (int)RequireAction.None, ex.Message };
             }
             catch (Exception ex)
             {
@@ -203,7 +203,7 @@ namespace Valdetra.QLM.Service.Services
             catch (CryptographicException ex)
             {
                 OnLog(ex.Message);
-                return new object[] { false, Resources.DecryptionError, RequireAction.None, ex.Message };
+                return new object[] { false, Resources.DecryptionError, (int)RequireAction.None, ex.Message };
             }
             catch (Exception ex)
             {
@@ -277,7 +277,7 @@ namespace Valdetra.QLM.Service.Services
             catch (CryptographicException ex)
             {
                 OnLog(ex.Message);
-                return new object[] { false, Resources.DecryptionError, RequireAction.None, ex.ToString() };
+                return new object[] { false, Resources.DecryptionError, (int)RequireAction.None, ex.ToString() };
             }
             catch (Exception ex)
             {
