@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -13,19 +14,22 @@ using Xunit;
 namespace Valdetra.Tests
 {
     /// <summary>
-    /// Deletes the license settings files a test made in the QLM settings folder.
+    /// Deletes the license settings files a test made in the QLM settings folder and puts back
+    /// the contents of those that were there before.
     /// </summary>
     public class LicenseSettingsCleanup : IDisposable
     {
-        private readonly string[] existing = Files();
+        private readonly Dictionary<string, byte[]> existing = Files().ToDictionary(f => f, File.ReadAllBytes);
 
         private static string[] Files() => Directory.Exists(NetworkLicenseValidatorService.SettingsFolder)
             ? Directory.GetFiles(NetworkLicenseValidatorService.SettingsFolder) : new string[0];
 
         public void Dispose()
         {
-            foreach (string file in Files().Except(existing))
+            foreach (string file in Files().Except(existing.Keys))
                 File.Delete(file);
+            foreach (KeyValuePair<string, byte[]> file in existing)
+                File.WriteAllBytes(file.Key, file.Value);
         }
     }
 

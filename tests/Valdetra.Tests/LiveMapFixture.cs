@@ -2,7 +2,7 @@
  * Shared by the live map tests: starts the tile server stand-in on a free 127.0.0.1 port, sends
  * every other web request through it as a proxy (so the fixed provider addresses fail here without
  * leaving the machine), drives modal WinForms dialogs, and at the end removes the files the tests
- * left under CommonApplicationData\Valdetra.
+ * left under CommonApplicationData\Valdetra and puts back the provider settings file as it was.
  */
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,8 @@ using System.Net.Sockets;
 using System.Runtime.ExceptionServices;
 using System.Threading;
 using System.Windows.Forms;
+using GMap.NET.MapProviders;
+using Valdetra.LiveMap;
 
 namespace Valdetra.Tests
 {
@@ -26,6 +28,8 @@ namespace Valdetra.Tests
         private readonly bool rootExisted;
         private readonly HashSet<string> filesBefore;
         private readonly HashSet<string> foldersBefore;
+        private readonly string settings;
+        private readonly byte[] settingsBefore;
 
         public LiveMapFixture()
         {
@@ -40,6 +44,9 @@ namespace Valdetra.Tests
             Directory.CreateDirectory(root);
             filesBefore = new HashSet<string>(Directory.GetFiles(root, "*", SearchOption.AllDirectories));
             foldersBefore = new HashSet<string>(Directory.GetDirectories(root));
+            ConfigurableMapProvider01.Instance.Init(GMapForm.IniFileName);
+            settings = ConfigurableMapProvider01.Instance.sIniFileName;
+            settingsBefore = File.Exists(settings) ? File.ReadAllBytes(settings) : null;
         }
 
         public string Url(string path)
@@ -54,6 +61,10 @@ namespace Valdetra.Tests
             GC.Collect();
             GC.WaitForPendingFinalizers();
             WebRequest.DefaultWebProxy = proxy;
+            if (settingsBefore != null)
+            {
+                File.WriteAllBytes(settings, settingsBefore);
+            }
             // Only what the tests added: other programs may use the folder at the same time.
             foreach (string file in Directory.GetFiles(root, "*", SearchOption.AllDirectories).Where(f => !filesBefore.Contains(f)))
             {
