@@ -312,9 +312,8 @@ namespace Valdetra.LiveMap.Forms
 
         /// <summary>
         /// Does nothing while m_iCurrentProvider is negative, which covers the first selection.
-        /// IsAreaDefined decides whether the four bounds are saved. The bounds boxes are parsed
-        /// with double.Parse under the current culture, so non-numeric text there throws
-        /// FormatException.
+        /// IsAreaDefined decides whether the four bounds are saved; it is false while a bounds box
+        /// holds non-numeric text, so double.Parse here only reads numbers (current culture).
         /// </summary>
         private void GetData()
         {
@@ -401,11 +400,12 @@ namespace Valdetra.LiveMap.Forms
                 ButtonAuthorizationAssist.Visible = bCustomProvider;
 
                 CheckBoxUserDefinedBounds.Visible = bCustomProvider;
-                // The bounds group shows only for a custom provider with the box checked. The
-                // bounds are written with current-culture formatting, which GetData's double.Parse
-                // reads back.
+                // The bounds group shows only for a custom provider with the box checked, but
+                // its boxes hold the custom provider's own bounds either way, since GetData reads
+                // them shown or hidden. The bounds are written with current-culture formatting,
+                // which GetData's double.Parse reads back.
                 GroupBoxArea.Visible = (bCustomProvider && CheckBoxUserDefinedBounds.Checked);
-                if (CheckBoxUserDefinedBounds.Checked == true)
+                if (bCustomProvider)
                 {
                     TextBoxLeft.Text = string.Format("{0}", info.dLeft);
                     TextBoxRight.Text = string.Format("{0}", info.dRight);
@@ -492,41 +492,43 @@ namespace Valdetra.LiveMap.Forms
                     TextBoxCustomUrl.Text = splits[0] + "?" + sKeyWord + "=" + sToken;
                 }
             }
+            authorizationAssist.Dispose();
         }
 
         /// <summary>
-        /// Blank boxes count as 0. The area is defined only when left differs from right and top
-        /// differs from bottom. For example, left -10, right 20, top 50 and bottom 40 gives true,
-        /// while top 45 and bottom 45 gives false. The boxes are read even while the group is
-        /// hidden.
+        /// Blank boxes count as 0, and a box with non-numeric text leaves the area undefined. The
+        /// area is defined only when left differs from right and top differs from bottom. For
+        /// example, left -10, right 20, top 50 and bottom 40 gives true, while top 45 and bottom
+        /// 45 gives false. The boxes are read even while the group is hidden.
         /// </summary>
         private bool IsAreaDefined()
         {
             bool bAreaDefined = false;
+            bool bNumbers = true;
             if (m_oMapProviderHandler != null && m_oMapProviderHandler.IsCurrentProviderCustomizable())
             {
                 double dLeft = 0.0d;
                 if (!string.IsNullOrWhiteSpace(TextBoxLeft.Text) && !string.IsNullOrEmpty(TextBoxLeft.Text))
                 {
-                    dLeft = double.Parse(TextBoxLeft.Text);
+                    bNumbers &= double.TryParse(TextBoxLeft.Text, out dLeft);
                 }
                 double dRight = 0.0d;
                 if (!string.IsNullOrWhiteSpace(TextBoxRight.Text) && !string.IsNullOrEmpty(TextBoxRight.Text))
                 {
-                    dRight = double.Parse(TextBoxRight.Text);
+                    bNumbers &= double.TryParse(TextBoxRight.Text, out dRight);
                 }
                 double dTop = 0.0d;
                 if (!string.IsNullOrWhiteSpace(TextBoxTop.Text) && !string.IsNullOrEmpty(TextBoxTop.Text))
                 {
-                    dTop = double.Parse(TextBoxTop.Text);
+                    bNumbers &= double.TryParse(TextBoxTop.Text, out dTop);
                 }
                 double dBottom = 0.0d;
                 if (!string.IsNullOrWhiteSpace(TextBoxBottom.Text) && !string.IsNullOrEmpty(TextBoxBottom.Text))
                 {
-                    dBottom = double.Parse(TextBoxBottom.Text);
+                    bNumbers &= double.TryParse(TextBoxBottom.Text, out dBottom);
                 }
 
-                bAreaDefined = (dLeft != dRight && dTop != dBottom);
+                bAreaDefined = (bNumbers && dLeft != dRight && dTop != dBottom);
             }
 
             return bAreaDefined;
