@@ -130,10 +130,8 @@ namespace Valdetra.LiveMap.Forms
         private bool ParameterInputFormatIsValid(string sInput, ref string sOutput)
         {
             int Count = 0;
-            // Input without a newline is never parsed, so Count stays 0 and the method returns
-            // false. A single name=value line is therefore rejected unless a line break follows
-            // it.
-            if (sInput.Contains(System.Environment.NewLine))
+            // Input with no name=value line at all leaves Count at 0, so the method returns false.
+            if (!string.IsNullOrWhiteSpace(sInput))
             {
                 string outputparams = string.Empty;
                 string[] userPair = sInput.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
@@ -142,29 +140,23 @@ namespace Valdetra.LiveMap.Forms
 
                 foreach (string s in userPair)
                 {
-                    // A blank line ends parsing instead of being skipped, so any lines after it
-                    // are ignored, and sOutput keeps what was built so far.
+                    // Blank lines, between pairs or at the end, are skipped.
                     if (s.Equals(System.Environment.NewLine) || string.IsNullOrEmpty(s) || string.IsNullOrWhiteSpace(s))
                     {
-                        IterationCount++;
-                        break;
+                        continue;
                     }
 
                     if (s.Contains("="))
                     {
-                        // Example: a=1, a newline and b=x y split into two lines, so Count is 2.
-                        // The first line appends a= 1&. The second line is at the last index and
-                        // appends b= x%20y, giving ?a= 1&b= x%20y. Only the value is escaped; the
-                        // name and the space after = stay as typed.
-                        string[] sPair = s.Split(new char[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
+                        // Example: a=1, a newline and b=x y give ?a=1&b=x%20y. The line splits at
+                        // its first =, so a= gives an empty value; only the value is escaped.
+                        string[] sPair = s.Split(new char[] { '=' }, 2);
 
-                        // The & separator is left off only for the final split line. With input
-                        // ending in a newline, the last element is empty, so the pair before it
-                        // keeps a trailing &.
-                        if (IterationCount == Count - 1)
-                            outputparams += sPair[0] + "= " + Uri.EscapeDataString(sPair[1]);
+                        // The & separator goes before every pair but the first.
+                        if (IterationCount == 0)
+                            outputparams += sPair[0] + "=" + Uri.EscapeDataString(sPair[1]);
                         else
-                            outputparams += sPair[0] + "= " + Uri.EscapeDataString(sPair[1]) + "&";
+                            outputparams += "&" + sPair[0] + "=" + Uri.EscapeDataString(sPair[1]);
 
                         IterationCount++;
 
@@ -177,8 +169,8 @@ namespace Valdetra.LiveMap.Forms
                 }
             }
 
-            // Count is the number of split lines, which is at least 2 whenever a newline was
-            // present. Reaching this point after parsing therefore always returns true.
+            // Count is the number of split lines. Input that is not all blank holds a pair, or
+            // returned false above, so reaching this point after parsing returns true.
             return Count > 0;
         }
 
