@@ -2,9 +2,9 @@
  * Common base for every tile provider in the live map. It keeps one placeholder image shared by
  * all providers, loaded on first use from the Valdetra\Gmap folder under common application data.
  * It also holds the state each provider uses to report trouble: the error delegate, a TokenValid
- * flag limited to -1, 0 or 1, the last requested address, and a last-exception text that clears
- * when read. Subclasses supply MakeTileImageUrl and call the placeholder and error helpers from
- * their own GetTileImage.
+ * flag limited to -1, 0 or 1, the address each thread last requested, and a last-exception text
+ * that clears when read. Subclasses supply MakeTileImageUrl and call the placeholder and error
+ * helpers from their own GetTileImage.
  */
 using GMap.NET.MapProviders;
 using GMap.NET.Projections;
@@ -33,7 +33,12 @@ namespace GMap.NET.MapProviders
             set { if (value >= -1 && value <= 1) _nTokenValid = value; }
         }
         private static readonly object placeholderLock = new object();
-        public string customURL = string.Empty;
+        /// <summary>
+        /// The address of the tile being fetched, one per thread: the map and an export fetch
+        /// tiles from the same provider at once, and each must fetch and log its own address.
+        /// </summary>
+        [ThreadStatic]
+        public static string customURL;
         string lastExceptionString = string.Empty;
         private int _nTokenValid = -1;
         /// <summary>

@@ -510,10 +510,10 @@ namespace Valdetra.LiveMap.Core
                             int R = input[(int)(x - minX)][(int)(y - minY)].GetPixel(j, i).R;
                             int G = input[(int)(x - minX)][(int)(y - minY)].GetPixel(j, i).G;
                             int B = input[(int)(x - minX)][(int)(y - minY)].GetPixel(j, i).B;
-                            // Height is -10000 + (R·raster² + G·raster + B)·0.1. Example: with
-                            // raster 256, R=1, G=134, B=160 give 65536 + 34304 + 160 = 100000,
+                            // Height is -10000 + (R·256² + G·256 + B)·0.1 whatever the tile
+                            // size. Example: R=1, G=134, B=160 give 65536 + 34304 + 160 = 100000,
                             // times 0.1 is 10000, so the height is 0.
-                            double height = -10000 + ((R * raster * raster) + (G * raster) + B) * 0.1;
+                            double height = -10000 + ((R * 256 * 256) + (G * 256) + B) * 0.1;
                             LatLngUTMConverter converter = new LatLngUTMConverter("WGS 84");
                             
                             sw.Write("v " + converter.ConvertLatLngToUtm(lat, lon).Easting.ToString(oCulture)+" "+ converter.ConvertLatLngToUtm(lat, lon).Northing.ToString(oCulture)+" "+ height.ToString(oCulture));

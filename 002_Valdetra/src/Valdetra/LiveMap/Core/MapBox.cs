@@ -108,7 +108,7 @@ namespace Valdetra.LiveMap.Core
         #region MyMapProviderBase
         protected override string MakeTileImageUrl(GPoint pos, int zoom, string language)
         {
-            string zurl = "http://a.tiles.mapbox.com/v4/{3}/{2}/{0}/{1}.png?access_token={4}"; 
+            string zurl = "https://a.tiles.mapbox.com/v4/{3}/{2}/{0}/{1}.png?access_token={4}"; 
         // X fills slot 0, Y slot 1, zoom slot 2, mapsource slot 3 and MapKey slot 4, so pos (3,5)
         // at zoom 4 gives the path mapsource/4/3/5.png with the key as access_token;
         // InvariantCulture keeps the numbers free of culture formatting.
