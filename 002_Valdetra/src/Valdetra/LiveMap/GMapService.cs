@@ -2,8 +2,8 @@
  * Shows GMapForm as a modal feature-picking dialog and returns the data path it reports. Every
  * call builds a new form from the same runtimeArguements array, optionally seeds it with a
  * position, features or a data location, and shows it over the native window wrapping hWnd. After
- * ShowDialog returns, only result properties are read. The gMapForm field just keeps the form from
- * the latest call.
+ * ShowDialog returns, the form is disposed and only its result properties are read. The gMapForm
+ * field just keeps the form from the latest call.
  */
 using GMap.NET.WindowsForms;
 using System;
@@ -40,6 +40,7 @@ namespace Valdetra.LiveMap
                 gMapForm = new GMapForm(runtimeArguements);
                 NativeWindow parent = NativeWindow.FromHandle(new System.IntPtr(hWnd));
                 gMapForm.ShowDialog(parent);
+                gMapForm.Dispose();
                 return gMapForm.ChosenDataPath;
 
         }
@@ -56,6 +57,7 @@ namespace Valdetra.LiveMap
                 gMapForm.SetVariables(lat, lng, res);
                 NativeWindow parent = NativeWindow.FromHandle(new System.IntPtr(hWnd));
                 gMapForm.ShowDialog(parent);
+                gMapForm.Dispose();
                 return gMapForm.ChosenDataPath;
             
         }
@@ -77,6 +79,7 @@ namespace Valdetra.LiveMap
                gMapForm.setFeatures(lat, lng,counter,isPolygon);
                NativeWindow parent = NativeWindow.FromHandle(new System.IntPtr(hWnd));
                gMapForm.ShowDialog(parent);
+               gMapForm.Dispose();
                return gMapForm.ChosenDataPath;
             
         }
@@ -89,6 +92,7 @@ namespace Valdetra.LiveMap
                 gMapForm.ResetDataLocation(dataLocationPath);
                 NativeWindow parent = NativeWindow.FromHandle(new System.IntPtr(hWnd));
                 gMapForm.ShowDialog(parent);
+                gMapForm.Dispose();
                 String Polygon = "";
 
                 // Only this overload checks IsSaved, so a dialog closed without saving yields an

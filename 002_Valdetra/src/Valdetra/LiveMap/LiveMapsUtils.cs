@@ -39,9 +39,11 @@ namespace Valdetra.LiveMap
             try
             {
                 // Get the response.
-                HttpWebResponse response = (HttpWebResponse)request.GetResponse();
-                sResult = new StreamReader(response.GetResponseStream()).ReadToEnd();
-                response.Close();
+                using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
+                using (StreamReader reader = new StreamReader(response.GetResponseStream()))
+                {
+                    sResult = reader.ReadToEnd();
+                }
             }
             catch (WebException)
             {

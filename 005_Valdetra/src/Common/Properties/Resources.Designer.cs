@@ -1320,7 +1320,7 @@ namespace Valdetra.Common.Properties {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Failed to establish export/sizing sequence with stitcher. No output file available to resize..
+        ///   Looks up a localized string similar to Failed to establish export/sizing sequence with stitcher. No output file available to resize. {0}.
         /// </summary>
         public static string LiveMapsForm_ExportError {
             get {

@@ -161,6 +161,7 @@ namespace Valdetra.LiveMap.Forms
                             }
                             catch (Exception ex)
                             {
+                                MessageBox.Show(String.Format(Resources.LiveMapsForm_ExportError, ex.Message), Resources.LiveMapsForm_ExportErrorCaption);
                                 AbortSave(oProgressForm);
                                 return;
                             }
@@ -192,6 +193,7 @@ namespace Valdetra.LiveMap.Forms
                             }
                             catch (Exception ex)
                             {
+                                MessageBox.Show(String.Format(Resources.LiveMapsForm_ExportError, ex.Message), Resources.LiveMapsForm_ExportErrorCaption);
                                 AbortSave(oProgressForm);
                                 return;
                             }
@@ -208,7 +210,7 @@ namespace Valdetra.LiveMap.Forms
                         // Both branches set done to true, so the loop body runs once. Dismissing
                         // the dialog leaves DialogResult and ChosenDataPath unchanged.
                         bool done = false;
-                        SaveFileDialog saveFileDialog1 = new SaveFileDialog();
+                        using (SaveFileDialog saveFileDialog1 = new SaveFileDialog())
                         do
                         {
                             saveFileDialog1.InitialDirectory = DataLocation;
@@ -276,6 +278,7 @@ namespace Valdetra.LiveMap.Forms
                         }
                         catch (Exception ex)
                         {
+                            MessageBox.Show(String.Format(Resources.LiveMapsForm_ExportError, ex.Message), Resources.LiveMapsForm_ExportErrorCaption);
                             AbortSave(oProgressForm);
                             return;
                         }
@@ -290,10 +293,9 @@ namespace Valdetra.LiveMap.Forms
                         }
                         this.Enabled = true;
                     }
+                    CancelBtn.Enabled = false; // export job finished, dont allow the user to cancel anymore
                 }
             }
-            // Reached on every path that did not return, including No at the confirmation.
-            CancelBtn.Enabled = false; // export job finished, dont allow the user to cancel anymore
         }
 
         /// <summary>
