@@ -162,6 +162,42 @@ namespace Valdetra.Tests
         }
 
         [Fact]
+        public void EditorSavesEachCustomProvidersOwnBoundsAndOnlyNumericOnes()
+        {
+            MapProviderHandler handler = new MapProviderHandler();
+            handler.Init();
+            handler.UpdateMapProviderInfo((int)GMapForm.ProviderID.Configurable, "Local", fx.Url("/{0}/{1}/{2}.png"), "", 46.5, 14.25, 45.5, 16.75);
+            MapProviderEditForm editor = null;
+            Drive(() =>
+            {
+                editor = new MapProviderEditForm();
+                editor.SetMapProviderHandler(handler);
+                editor.ShowDialog();
+            }, form =>
+            {
+                ListBox list = Find<ListBox>(form, "ListBoxMapProviders");
+                CheckBox bounds = Find<CheckBox>(form, "CheckBoxUserDefinedBounds");
+                // The first provider's bounds shown, then hidden, stay out of the second one.
+                list.SelectedIndex = (int)GMapForm.ProviderID.Configurable;
+                bounds.Checked = true;
+                bounds.Checked = false;
+                list.SelectedIndex = (int)GMapForm.ProviderID.Configurable2;
+                Find<TextBox>(form, "TextBoxCustomName").Text = "Other";
+                // A word in a bounds box is no bound, and leaving the provider does not fail.
+                bounds.Checked = true;
+                Find<TextBox>(form, "TextBoxTop").Text = "north";
+                list.SelectedIndex = (int)GMapForm.ProviderID.Configurable;
+                Click(form, "ButtonCancel");
+            });
+            editor.GetProviderHandler(ref handler);
+
+            MapProviderEditFormInfo first = handler.GetMapProvider((int)GMapForm.ProviderID.Configurable), second = handler.GetMapProvider((int)GMapForm.ProviderID.Configurable2);
+            Assert.Equal(new[] { 46.5, 14.25, 45.5, 16.75 }, new[] { first.dTop, first.dLeft, first.dBottom, first.dRight });
+            Assert.Equal("Other", second.sDisplayName);
+            Assert.Equal(new[] { 0.0, 0.0, 0.0, 0.0 }, new[] { second.dTop, second.dLeft, second.dBottom, second.dRight });
+        }
+
+        [Fact]
         public void AuthorizationAssistantPutsTheServersTokenIntoTheCustomUrl()
         {
             MapProviderHandler handler = new MapProviderHandler();
@@ -201,6 +237,21 @@ namespace Valdetra.Tests
             ConfigurableMapProvider02.Instance.SetUrlFormat(url);
             Assert.IsType<GMapImage>(ConfigurableMapProvider02.Instance.GetTileImage(new GPoint(0, 0), 1));
             Assert.Contains(url.Replace("{0}/{1}/{2}", "1/0/0").Substring(fx.Url("").Length), fx.Server.Requests);
+
+            // The request body: one line needs no line break, a value may be empty.
+            using (FormAuthorizationAssistant assistant = new FormAuthorizationAssistant())
+            {
+                MethodInfo parse = typeof(FormAuthorizationAssistant).GetMethod("ParameterInputFormatIsValid", BindingFlags.NonPublic | BindingFlags.Instance);
+                Func<string, string> body = input =>
+                {
+                    object[] args = { input, "" };
+                    return (bool)parse.Invoke(assistant, args) ? (string)args[1] : null;
+                };
+                Assert.Equal("?user=me", body("user=me"));
+                Assert.Equal("?user=me&password=&scope=a%20b", body("user=me" + Environment.NewLine + "password=" + Environment.NewLine + "scope=a b"));
+                Assert.Null(body("user"));
+                Assert.Null(body(""));
+            }
         }
 
         [Fact]
@@ -246,7 +297,7 @@ namespace Valdetra.Tests
         }
 
         [Fact]
-        public void TerrainSaveFromTheDialogWritesTheServersHeightsInUtm()
+        public async Task TerrainSaveFromTheDialogWritesTheServersHeightsInUtm()
         {
             SetCustomUrl(fx.Url("/terrain/{0}/{1}/{2}.png"));
             bool saveClicked = false, saved = false;
@@ -299,6 +350,19 @@ namespace Valdetra.Tests
                 Func<string, double> item = name => (double)position.GetType().GetField(name).GetValue(position);
                 Assert.Equal(TileServer.Server.Height(item("Item1"), item("Item2")), v[2], 0.2);
             }
+
+            // MapTiler's terrain tiles are 512 pixels, their colours base 256 all the same.
+            GMapImageExport maptiler = new GMapImageExport(10) { CurrentMapProvider = MapTilerTerrainMapProvider.Instance, oCulture = CultureInfo.InvariantCulture };
+            maptiler.CalSize(45.5, 15.5, 45.5, 15.5);
+            using (Bitmap tile = new Bitmap(512, 512))
+            {
+                using (Graphics g = Graphics.FromImage(tile))
+                {
+                    g.Clear(Color.FromArgb(1, 134, 160));
+                }
+                path = await maptiler.SaveTerrain(new List<List<Bitmap>> { new List<Bitmap> { tile } }, null, CancellationToken.None);
+            }
+            Assert.All(File.ReadAllLines(Path.ChangeExtension(path, ".txt")), p => Assert.Equal(0, double.Parse(p.Split(' ')[3], CultureInfo.InvariantCulture), 6));
         }
 
         [Fact]
