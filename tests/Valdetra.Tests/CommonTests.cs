@@ -83,6 +83,10 @@ namespace Valdetra.Tests
                 Assert.Contains("Event Log Started", lines[0]);
                 Assert.Equal(new[] { "kept", "tile 1 failed", "tile 2 failed" }, lines.Skip(1));
                 Assert.Equal(0, log.AddToBuffer(new string[0], false, LogFile.ePriority.eError));
+
+                log.MinPriority = LogFile.ePriority.eDebug;
+                log.Write("debug now", false, LogFile.ePriority.eDebug);
+                Assert.Contains("debug now", File.ReadAllText(path));
             }
             finally
             {

@@ -1,7 +1,7 @@
 /*
  * Appends prioritized log lines to one text file, either at once through Write or by gathering
  * them in a memory buffer that FlushBuffer writes out later. Both paths drop entries below the
- * minimum priority given to the constructor. The buffer, file access and shared timestamp logic
+ * minimum priority given to the constructor or set through MinPriority. The buffer, file access and shared timestamp logic
  * are guarded by a single lock object. The finalizer flushes whatever is still buffered.
  */
 using System;
@@ -20,7 +20,7 @@ namespace Valdetra.LiveMap.Core
             eCritical
         }
 
-        public ePriority MinPriority { get; set; }
+        public ePriority MinPriority { get { return _minPriority; } set { _minPriority = value; } }
 
         ePriority _minPriority;
         string _fullyQualifiedFilePath = string.Empty;
@@ -32,15 +32,15 @@ namespace Valdetra.LiveMap.Core
             _lockObject = new object();
             _minPriority = priority;
             _fullyQualifiedFilePath = fullyQualifiedFilePath;
+            // The buffer is created before the start marker is written, so the finalizer finds it
+            // even when writing the marker throws.
+            _logBuffer = new System.Collections.Generic.List<string>();
             // With an empty path, the start marker is not written. eCritical is the highest
             // priority, so the marker passes any minimum.
             if (_fullyQualifiedFilePath.Length > 0)
             {
                 Write(new string[] { "Event Log Started" }, true, ePriority.eCritical);
             }
-            // The buffer is created only after the start marker is written, because Write does not
-            // use it.
-            _logBuffer = new System.Collections.Generic.List<string>();
         }
 
         /// <summary>
@@ -84,14 +84,19 @@ namespace Valdetra.LiveMap.Core
         public void FlushBuffer(int minLineCountToFlush)
         {
             // Writes only when there are more lines than the threshold. With 0, any non-empty
-            // buffer is flushed. With 10, eleven lines are needed.
-            if (_logBuffer.Count > minLineCountToFlush)
+            // buffer is flushed. With 10, eleven lines are needed. The lock keeps lines added
+            // meanwhile from being cleared unwritten.
+            lock (_lockObject)
             {
-                string[] logs = _logBuffer.ToArray();
-                // Passes _minPriority so the priority filter in Write always lets the batch
-                // through. No timestamp is added, because buffered lines already carry their own.
-                Write(logs, false, _minPriority);
-                _logBuffer.Clear();
+                if (_logBuffer.Count > minLineCountToFlush)
+                {
+                    string[] logs = _logBuffer.ToArray();
+                    // Passes _minPriority so the priority filter in Write always lets the batch
+                    // through. No timestamp is added, because buffered lines already carry their
+                    // own.
+                    Write(logs, false, _minPriority);
+                    _logBuffer.Clear();
+                }
             }
         }
 
