@@ -41,18 +41,22 @@ namespace Valdetra.Common.Views
             {
                 // WPF windows need an STA thread. ShowDialog runs that thread's message loop until
                 // the window closes, and then the thread ends.
+                ManualResetEventSlim created = new ManualResetEventSlim();
                 System.Threading.Thread th = new System.Threading.Thread(() =>
                 {
                     try
                     {
                         splashScreen = new ValdetraSplashScreen(type, bIsTrial);
+                        created.Set();
                         splashScreen.ShowDialog();
                     }
-                    catch (Exception) { }
+                    catch (Exception) { created.Set(); }
                 })
                 { CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture };
                 th.SetApartmentState(System.Threading.ApartmentState.STA);
                 th.Start();
+                // Returns once the window exists, so that a HideSplash straight after finds it.
+                created.Wait();
             }
             catch (Exception) { }
         }
