@@ -35,7 +35,7 @@ namespace Valdetra.Common.Services
         public static T Get<T>() where T : class
         {
             // Returns null when nothing is registered for the type.
-            return InstanceDictionary.ContainsKey(typeof(T)) ? (T)InstanceDictionary[typeof(T)] : null;
+            return InstanceDictionary.TryGetValue(typeof(T), out object instance) ? (T)instance : null;
         }
     }
 }
