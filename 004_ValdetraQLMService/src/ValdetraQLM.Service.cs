@@ -33,7 +33,9 @@ namespace Valdetra.QLM.Service
             }
             catch (Exception ex)
             {
+                // Thrown on, so the service manager reports the failed start.
                 logger.Warn(ex);
+                throw;
             }
         }
 
