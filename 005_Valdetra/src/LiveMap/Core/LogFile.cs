@@ -1,8 +1,9 @@
 /*
  * Appends prioritized log lines to one text file, either at once through Write or by gathering
  * them in a memory buffer that FlushBuffer writes out later. Both paths drop entries below the
- * minimum priority given to the constructor or set through MinPriority. The buffer, file access and shared timestamp logic
- * are guarded by a single lock object. The finalizer flushes whatever is still buffered.
+ * minimum priority given to the constructor or set through MinPriority. The buffer, file access
+ * and shared timestamp logic are guarded by a single lock object. The finalizer flushes whatever
+ * is still buffered.
  */
 using System;
 using System.Linq;
