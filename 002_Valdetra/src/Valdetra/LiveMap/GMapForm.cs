@@ -340,6 +340,7 @@ namespace Valdetra.LiveMap
                 LabelStatus.Text = string.Empty;
                 MapControl.ReloadMap();
             }
+            editForm.Dispose();
         }
 
         private void HighResSaveBtn_Click(object sender, EventArgs e)
@@ -374,6 +375,7 @@ namespace Valdetra.LiveMap
                 DialogResult = DialogResult.OK;
                 Close();
             }
+            saveForm.Dispose();
         }
     }
 }
