@@ -69,7 +69,7 @@ namespace Valdetra.Common.Data
         public override string ToString()
             => "[" + IpAddress + "], [" + ComputerName + "], [" + Id + "]";
 
-        public override bool Equals(object obj) => (Equals(obj as ServerNode));
+        public override bool Equals(object obj) => Equals(obj as ServerNode);
 
         // Equals function
         public bool Equals(ServerNode other)
@@ -79,8 +79,8 @@ namespace Valdetra.Common.Data
 
             // IpAddress and Status play no part here, so a node that comes back with a new address
             // still equals its earlier entry.
-            if (this.Id == other?.Id)
-                return this.ComputerName == other?.ComputerName;
+            if (this.Id == other.Id)
+                return this.ComputerName == other.ComputerName;
 
             return false;
         }

@@ -25,8 +25,7 @@ namespace Valdetra.Common.Views
         {
             InitializeComponent();
 
-            BitmapImage bmap = new BitmapImage(new Uri(splashUriStr));
-            SplashImage.Source = bmap;
+            SplashImage.Source = new BitmapImage(new Uri(splashUriStr));
             ModuleNameTB.Text = type.ToString();
             if (bIsTrial)
             {
@@ -42,7 +41,7 @@ namespace Valdetra.Common.Views
                 // WPF windows need an STA thread. ShowDialog runs that thread's message loop until
                 // the window closes, and then the thread ends.
                 ManualResetEventSlim created = new ManualResetEventSlim();
-                System.Threading.Thread th = new System.Threading.Thread(() =>
+                Thread th = new Thread(() =>
                 {
                     try
                     {
@@ -52,8 +51,8 @@ namespace Valdetra.Common.Views
                     }
                     catch (Exception) { created.Set(); }
                 })
-                { CurrentCulture = System.Threading.Thread.CurrentThread.CurrentCulture };
-                th.SetApartmentState(System.Threading.ApartmentState.STA);
+                { CurrentCulture = Thread.CurrentThread.CurrentCulture };
+                th.SetApartmentState(ApartmentState.STA);
                 th.Start();
                 // Returns once the window exists, so that a HideSplash straight after finds it.
                 created.Wait();

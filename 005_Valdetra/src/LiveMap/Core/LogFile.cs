@@ -106,8 +106,7 @@ namespace Valdetra.LiveMap.Core
         /// </summary>
         public void Write(string line, bool applyTimeStamp, ePriority priority)
         {
-            string[] lines = new string[] { line };
-            Write(lines, applyTimeStamp, priority);
+            Write(new string[] { line }, applyTimeStamp, priority);
         }
 
         public void Write(string[] lines, bool applyTimeStamp, ePriority priority)
@@ -131,7 +130,7 @@ namespace Valdetra.LiveMap.Core
                         foreach (string s in lines)
                         {
                             // WriteLine plus NewLine leaves a blank line after each entry.
-                            sw.WriteLine(line + s + System.Environment.NewLine);
+                            sw.WriteLine(line + s + Environment.NewLine);
                         }
                     }
                 }
