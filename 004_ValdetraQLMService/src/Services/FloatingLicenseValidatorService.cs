@@ -16,7 +16,6 @@ namespace Valdetra.QLM.Service.Services
     using Common.Properties;
     using Common.Services;
     using Helpers;
-    using QLM.Helpers;
 
     internal class FloatingLicenseValidatorService : IDisposable
     {
@@ -102,8 +101,7 @@ namespace Valdetra.QLM.Service.Services
             try
             {
                 int port = licenseValidator.ServerPort;
-                string sMachine = Environment.MachineName;
-                Uri baseAddress = new Uri(string.Format("net.tcp://{0}:{1}/FloatingService", sMachine, port));
+                Uri baseAddress = new Uri(string.Format("net.tcp://{0}:{1}/FloatingService", Environment.MachineName, port));
 
                 serviceHost = new ServiceHost(new FloatingServer(this), new Uri[] { baseAddress });
                 NetTcpBinding tcpBinding = new NetTcpBinding

@@ -41,15 +41,13 @@ namespace Valdetra.QLM.Service.Services
         private static readonly ThreadSafeObservableCollection<LicenseService> Licenses = new ThreadSafeObservableCollection<LicenseService>();
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
-        private readonly NetworkLicenseValidatorService licenseService;
+        private readonly NetworkLicenseValidatorService licenseValidatorService;
         private ServiceHost serviceHost;
 
 
         public NetworkServer()
         {
-            // The cast assumes the factory returns exactly this type; a different type throws
-            // InvalidCastException and the server is never constructed.
-            licenseService = (NetworkLicenseValidatorService)ServiceFactory.Get<NetworkLicenseValidatorService>();
+            licenseValidatorService = ServiceFactory.Get<NetworkLicenseValidatorService>();
 
             Logger.Debug("NetworkServer Created");
 
@@ -59,7 +57,7 @@ namespace Valdetra.QLM.Service.Services
         {
             // Each restored instance has its own try block, so one failing instance is logged and
             // skipped while the rest still load.
-            foreach (int instance in licenseService.GetServerLicenseIndexes())
+            foreach (int instance in licenseValidatorService.GetServerLicenseIndexes())
             {
                 try
                 {
@@ -88,22 +86,22 @@ namespace Valdetra.QLM.Service.Services
                 serviceHost.Open();
 
             }
-            catch (Exception e1)
+            catch (Exception e)
             {
-                Logger.Warn("ServiceHost->"+e1.Message);
+                Logger.Warn("ServiceHost->"+e.Message);
             }
 
         }
 
         public void Close()
         {
-            foreach (LicenseService l in Licenses)
+            foreach (LicenseService license in Licenses)
             {
                 // Handlers are detached before disposal so a disposing license cannot call back
                 // into this object while it shuts down.
-                l.Updated -= LicenseServiceUpdated;
-                l.Log -= OnLicenseServiceLog;
-                l.Dispose();
+                license.Updated -= LicenseServiceUpdated;
+                license.Log -= OnLicenseServiceLog;
+                license.Dispose();
             }
 
             Licenses.Clear();
@@ -142,7 +140,7 @@ namespace Valdetra.QLM.Service.Services
             try
             {
                 // On any failure the client gets an empty string rather than a fault.
-                licenseService.GetLocalIpAddress(out var ipAddress);
+                licenseValidatorService.GetLocalIpAddress(out var ipAddress);
                 return ipAddress;
             }
             catch (Exception e)
@@ -191,7 +189,7 @@ namespace Valdetra.QLM.Service.Services
         public string AddLicense(int instance)
         {
             var license = new LicenseService(instance);
-            license.Updated += (LicenseServiceUpdated);
+            license.Updated += LicenseServiceUpdated;
             license.Log += OnLicenseServiceLog;
 
             Licenses.Add(license);
@@ -235,7 +233,7 @@ namespace Valdetra.QLM.Service.Services
                     // The stored server entry is deleted only after the in-memory license is gone,
                     // so a failure here is logged and returns false even though the instance is
                     // already removed from Licenses.
-                    licenseService.DeleteLicenseServer(instance);
+                    licenseValidatorService.DeleteLicenseServer(instance);
                     return true;
                 }
             }
@@ -342,7 +340,7 @@ namespace Valdetra.QLM.Service.Services
             try
             {
                 // Returns -1 when the validator fails, so callers must treat -1 as "no index".
-                return licenseService.GetNextServerLicenseIndex();
+                return licenseValidatorService.GetNextServerLicenseIndex();
             }
             catch (Exception ex)
             {
@@ -429,7 +427,7 @@ namespace Valdetra.QLM.Service.Services
         }
 
         /// <summary>
-        /// Failures are logged only; the one-way void signature gives the client no sign of whether
+        /// Failures are logged only; the void signature gives the client no sign of whether
         /// deactivation happened.
         /// </summary>
         public void DeactivateLicense(int instance)
