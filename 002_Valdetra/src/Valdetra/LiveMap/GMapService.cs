@@ -93,14 +93,14 @@ namespace Valdetra.LiveMap
                 NativeWindow parent = NativeWindow.FromHandle(new System.IntPtr(hWnd));
                 gMapForm.ShowDialog(parent);
                 gMapForm.Dispose();
-                String Polygon = "";
+                String chosenDataPath = "";
 
                 // Only this overload checks IsSaved, so a dialog closed without saving yields an
                 // empty string here, while the other overloads return ChosenDataPath
                 // unconditionally.
                 if (gMapForm.IsSaved)
-                    Polygon = gMapForm.ChosenDataPath;
-                return Polygon;
+                    chosenDataPath = gMapForm.ChosenDataPath;
+                return chosenDataPath;
          }
 
        

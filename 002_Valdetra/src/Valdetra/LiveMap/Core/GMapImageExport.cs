@@ -174,10 +174,10 @@ namespace Valdetra.LiveMap.Core
                         inputinner.Add(oBitmap);
 
                         iCounter++;
-                        double proporin = ((double)iCounter) / iTotalBitmaps;
-                        int prop = (int)(100 * proporin);
+                        double fraction = ((double)iCounter) / iTotalBitmaps;
+                        int percent = (int)(100 * fraction);
 
-                        ((IProgress<int>)progress).Report(prop);
+                        ((IProgress<int>)progress).Report(percent);
                     }
 
                     input.Add(inputinner);
@@ -226,7 +226,7 @@ namespace Valdetra.LiveMap.Core
         /// </summary>
         public string SaveCoordinates(string path)
         {
-            string oResult = String.Empty;
+            string error = String.Empty;
             FileInfo oFileInfo = new FileInfo(path);
             string outputFilename = this.CreateOutputFileName(oFileInfo, ".txt");
 
@@ -237,8 +237,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "create " + outputFilename + " : " + except.Message;
-                return oResult;
+                error = "create " + outputFilename + " : " + except.Message;
+                return error;
             }
             StreamWriter sw = null;
             try
@@ -247,8 +247,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "stream " + fs.Name + " : " + except.Message;
-                return oResult;
+                error = "stream " + fs.Name + " : " + except.Message;
+                return error;
             }
 
             // The origin of tile (minX, minY) is written under the label BR.
@@ -281,8 +281,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "write " + fs.Name + " : " + except.Message;
-                return oResult;
+                error = "write " + fs.Name + " : " + except.Message;
+                return error;
             }
             finally
             {
@@ -290,7 +290,7 @@ namespace Valdetra.LiveMap.Core
                 sw.Close();
             }
 
-            return oResult;
+            return error;
 
 
         }
@@ -303,7 +303,7 @@ namespace Valdetra.LiveMap.Core
         /// </summary>
         public string SaveWorldFile(string path, string extension)
         {
-            string oResult = String.Empty;
+            string error = String.Empty;
 
             GPoint tileLocation1 = new GPoint(maxX+1, minY);
             GPoint tileLocation2 = CurrentMapProvider.Projection.FromTileXYToPixel(tileLocation1);
@@ -330,8 +330,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "create " + path + " : " + except.Message;
-                return oResult;
+                error = "create " + path + " : " + except.Message;
+                return error;
             }
 
             string outputFilename = this.CreateOutputFileName(oFileInfo, extension);
@@ -343,8 +343,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "stream " + outputFilename + " : " + except.Message;
-                return oResult;
+                error = "stream " + outputFilename + " : " + except.Message;
+                return error;
             }
             StreamWriter sw = new StreamWriter(fs);
             try
@@ -372,8 +372,8 @@ namespace Valdetra.LiveMap.Core
             }
             catch (Exception except)
             {
-                oResult = "write " + fs.Name + " : " + except.Message;
-                return oResult;
+                error = "write " + fs.Name + " : " + except.Message;
+                return error;
             }
             finally
             {
@@ -381,7 +381,7 @@ namespace Valdetra.LiveMap.Core
                 sw.Close();
             }
 
-            return oResult;
+            return error;
         }
 
         /// <summary>
@@ -441,9 +441,9 @@ namespace Valdetra.LiveMap.Core
                     }
                     if (progress != null)
                     {
-                        double d = (double)counter / ofTotal;
-                        int per = (int)(100 * d);
-                        progress.Report(per);
+                        double fraction = (double)counter / ofTotal;
+                        int percent = (int)(100 * fraction);
+                        progress.Report(percent);
                     }
                 }
         }
@@ -456,7 +456,7 @@ namespace Valdetra.LiveMap.Core
         /// </summary>
         public async Task<string> SaveTerrain(List<List<Bitmap>> input, ProgressForm oPF, CancellationToken ct)
         {
-            string oResult = String.Empty;
+            string imageFileName = String.Empty;
             double raster = GetRasterSize();
 
             string path = String.Empty;
@@ -538,24 +538,24 @@ namespace Valdetra.LiveMap.Core
             {
                 throw new Exception(e.Message);
             }
-            string extensionimage = string.Empty;
-            string extensionresolution = string.Empty;
+            string imageExtension = string.Empty;
+            string worldFileExtension = string.Empty;
             if (this.imageSaveFormat == ImageFormat.Tiff)
             {
-                extensionimage = ".tif";
-                extensionresolution = ".tfw";
+                imageExtension = ".tif";
+                worldFileExtension = ".tfw";
             }
             else if (this.imageSaveFormat == ImageFormat.Png)
             {
-                extensionimage = ".png";
-                extensionresolution = ".pgw";
+                imageExtension = ".png";
+                worldFileExtension = ".pgw";
             }
             // path still holds the terrain.txt location, so CreateOutputFileName turns it into
             // terrain.png and terrain.pgw in the same folder.
-            oResult = this.SaveImage(path, extensionimage);
-            this.SaveWorldFile(path, extensionresolution);
+            imageFileName = this.SaveImage(path, imageExtension);
+            this.SaveWorldFile(path, worldFileExtension);
 
-            return oResult;
+            return imageFileName;
         }
 
         /// <summary>
@@ -593,7 +593,7 @@ namespace Valdetra.LiveMap.Core
             try
             {
                 object temp = GMap.NET.MapProviders.MapTilerMapProvider.Instance.GetPlaceHolderImageNotFound();
-                res = !((object)CurrentMapProvider.GetTileImage(tileLocation, resolution)).Equals((object)temp);
+                res = !CurrentMapProvider.GetTileImage(tileLocation, resolution).Equals(temp);
             }
             catch
             {

@@ -367,10 +367,10 @@ namespace Valdetra.LiveMap.Forms
 
             // Recomputed on every update, so the range follows the current MapResolution and
             // MaxTrackBar.
-            resolutionTrackBar.Maximum = Math.Min(10, (int)MaxTrackBar - (int)MapResolution);
+            resolutionTrackBar.Maximum = Math.Min(10, MaxTrackBar - MapResolution);
 
             StartResolutionLabel.Text = MapResolution.ToString();
-            EndResolutionLabel.Text = ((int)MapResolution + resolutionTrackBar.Maximum).ToString();
+            EndResolutionLabel.Text = (MapResolution + resolutionTrackBar.Maximum).ToString();
 
             LatLngUTMConverter.LatLng topLeft = new LatLngUTMConverter.LatLng(this.TopLeftPoint.Lat, this.TopLeftPoint.Lng);
             // Bottom latitude with left longitude gives the corner shared by both edges. topLeft
@@ -381,8 +381,8 @@ namespace Valdetra.LiveMap.Forms
             // Edge distance is divided by rows times raster size, giving ground length per pixel,
             // then by 1000. For example, 256000 over 4 rows of 256 gives 250, then 0.25, which the
             // second branch shows as 250 M.
-            double Latdistance = ((topLeft.distance(btmLeft) / ((double)oImageExporter.YCellNumber * (double)oImageExporter.GetRasterSize())) / 1000);
-            double Lngdistance = ((btmRight.distance(btmLeft) / ((double)oImageExporter.XCellNumber * (double)oImageExporter.GetRasterSize())) / 1000);
+            double Latdistance = ((topLeft.distance(btmLeft) / ((double)oImageExporter.YCellNumber * oImageExporter.GetRasterSize())) / 1000);
+            double Lngdistance = ((btmRight.distance(btmLeft) / ((double)oImageExporter.XCellNumber * oImageExporter.GetRasterSize())) / 1000);
 
             // Both axes must pass a threshold to use its unit. Above 5 shows whole KM, above .001
             // shows whole M, and anything else shows M with three decimals.
@@ -412,33 +412,33 @@ namespace Valdetra.LiveMap.Forms
         /// </summary>
         private string NumberToFormattedString(long value)
         {
-            string resolution = string.Empty;
+            string scaleName = string.Empty;
             string dispValue = string.Empty;
             float result = 0;
             if ( value > 1000000000)
             {
-                resolution = "billion";
+                scaleName = "billion";
                 result = (float)value / 1000000000;
             }
             else if(value > 1000000)
             {
-                resolution = "million";
+                scaleName = "million";
                 result = (float)value / 1000000;
             }
             else if(value > 1000)
             {
-                resolution = "thousand";
+                scaleName = "thousand";
                 result = (float)value / 1000;
             }
             else
             {
-                resolution = "";
+                scaleName = "";
                 result = (float)value;
             }
 
-            if(resolution.Length > 0)
+            if(scaleName.Length > 0)
             {
-                dispValue = String.Format(result.ToString("0.0") + " " + resolution);
+                dispValue = String.Format(result.ToString("0.0") + " " + scaleName);
             }
             else
             {
