@@ -263,8 +263,7 @@ namespace Valdetra.LiveMap.Core
                 this.MapProviderInfo = new List<MapProviderEditFormInfo>();
                 for (int i = (int)GMapForm.ProviderID.Google; i <= (int)GMapForm.ProviderID.Configurable2; i++)
                 {
-                    MapProviderEditFormInfo oMapProviderEditFormInfo = new MapProviderEditFormInfo(i);
-                    this.MapProviderInfo.Add(oMapProviderEditFormInfo);
+                    this.MapProviderInfo.Add(new MapProviderEditFormInfo(i));
                 }
             }
         }
@@ -284,8 +283,7 @@ namespace Valdetra.LiveMap.Core
 
             foreach (MapProviderEditFormInfo mpefi in other.MapProviderInfo)
             {
-                MapProviderEditFormInfo newmpefi = new MapProviderEditFormInfo(mpefi);
-                MapProviderInfo.Add(newmpefi);
+                MapProviderInfo.Add(new MapProviderEditFormInfo(mpefi));
             }
         }
 

@@ -51,8 +51,7 @@ namespace Valdetra.LiveMap.Forms
 
             // FindStringExact returns -1 when no item matches, which leaves the list with no
             // selection. The lookup uses the same resource string that was added above.
-            int index = ListBoxRequestMethod.FindStringExact(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssistListBox_RequestType_POST);
-            ListBoxRequestMethod.SelectedIndex = index;
+            ListBoxRequestMethod.SelectedIndex = ListBoxRequestMethod.FindStringExact(Valdetra.Common.Properties.Resources.LiveMaps_AuthorizationAssistListBox_RequestType_POST);
 
             ButtonOK.Text = Valdetra.Common.Properties.Resources.Ok;
             ButtonCancel.Text = Valdetra.Common.Properties.Resources.Cancel;
@@ -134,11 +133,11 @@ namespace Valdetra.LiveMap.Forms
             if (!string.IsNullOrWhiteSpace(sInput))
             {
                 string outputparams = string.Empty;
-                string[] userPair = sInput.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
-                Count = userPair.Length;
+                string[] userLines = sInput.Split(new string[] { System.Environment.NewLine }, StringSplitOptions.None);
+                Count = userLines.Length;
                 int IterationCount = 0;
 
-                foreach (string s in userPair)
+                foreach (string s in userLines)
                 {
                     // Blank lines, between pairs or at the end, are skipped.
                     if (s.Equals(System.Environment.NewLine) || string.IsNullOrEmpty(s) || string.IsNullOrWhiteSpace(s))

@@ -190,8 +190,7 @@ namespace Valdetra.LiveMap.Forms
         {
             if (sender == TextBoxProviderKey)
             {
-                int len = TextBoxProviderKey.Text.Length;
-                m_bKeysChanged = (len > 0);
+                m_bKeysChanged = (TextBoxProviderKey.Text.Length > 0);
             }
         }
 
@@ -217,10 +216,7 @@ namespace Valdetra.LiveMap.Forms
                 if (sender == TextBoxProviderKey)
                 {
                     string pattern = "[^a-zA-Z0-9._-]";
-                    string inputText = TextBoxProviderKey.Text;
-
-                    inputText = Regex.Replace(TextBoxProviderKey.Text, pattern, "");
-                    TextBoxProviderKey.Text = inputText;
+                    TextBoxProviderKey.Text = Regex.Replace(TextBoxProviderKey.Text, pattern, "");
                     TextBoxProviderKey.SelectionStart = TextBoxProviderKey.Text.Length;
                     CommitChanges(sender, e);
                 }
@@ -238,10 +234,7 @@ namespace Valdetra.LiveMap.Forms
                 if (sender == TextBoxCustomName)
                 {
                     string pattern = "[^a-zA-Z0-9]";
-                    string inputText = TextBoxCustomName.Text;
-
-                    inputText = Regex.Replace(TextBoxCustomName.Text, pattern, "");
-                    TextBoxCustomName.Text = inputText;
+                    TextBoxCustomName.Text = Regex.Replace(TextBoxCustomName.Text, pattern, "");
                     TextBoxCustomName.SelectionStart = TextBoxCustomName.Text.Length;
                     m_iCustomProvidersStatus = GetCustomProviderInfoStatus();
                     CommitChanges(sender, e);
@@ -350,25 +343,26 @@ namespace Valdetra.LiveMap.Forms
 
                 string sActivation = string.Empty;
                 string sService = string.Empty;
-                // Statuses 0 and 1 say a key is required, and 1 also adds the services note.
-                // Status 2 says no key is required. Status 3 says so only when a URL is set. In
-                // every other case the comment box keeps its previous text.
+                // NotActivated and PartialActivated say a key is required, and PartialActivated
+                // also adds the services note. Activated says no key is required. AlwaysAvailable
+                // says so only when a URL is set. In every other case the comment box keeps its
+                // previous text.
                 switch (info.iStatus)
                 {
-                    case 0:
+                    case (int)MapProviderEditFormInfo.ActiveStatus.NotActivated:
                         {
                             sActivation = Resources.LiveMapsForm_MapProviderEdit_ActivationComment_Requires;
                         } break;
-                    case 2:
+                    case (int)MapProviderEditFormInfo.ActiveStatus.Activated:
                         {
                             sActivation = Resources.LiveMapsForm_MapProviderEdit_ActivationComment_NotRequires;
                         } break;
-                    case 1:
+                    case (int)MapProviderEditFormInfo.ActiveStatus.PartialActivated:
                         {
                             sActivation = Resources.LiveMapsForm_MapProviderEdit_ActivationComment_Requires;
                             sService = Resources.LiveMapsForm_MapProviderEdit_ActivationComment_Services;
                         } break;
-                    case 3:
+                    case (int)MapProviderEditFormInfo.ActiveStatus.AlwaysAvailable:
                         {
                             if (!string.IsNullOrEmpty(info.sUrl))
                             {
@@ -386,11 +380,11 @@ namespace Valdetra.LiveMap.Forms
 
 
                 bool bCustomProvider = m_oMapProviderHandler.IsCurrentProviderCustomizable();
-                // The key box is enabled only for non-custom providers, and never for provider IDs
-                // 2 or 3.
+                // The key box is enabled only for non-custom providers, and never for Usgs or
+                // MapTiler.
                 TextBoxProviderKey.Enabled = !bCustomProvider;
-                if (info.iMapProviderID == 2 |
-                    info.iMapProviderID == 3)
+                if (info.iMapProviderID == (int)GMapForm.ProviderID.Usgs |
+                    info.iMapProviderID == (int)GMapForm.ProviderID.MapTiler)
                 {
                     TextBoxProviderKey.Enabled = false;
                 }
