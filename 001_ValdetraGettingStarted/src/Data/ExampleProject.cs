@@ -96,11 +96,11 @@ namespace Valdetra.GettingStarted.Data
 
         public static List<ExampleProject> GetList(WizardModule module)
         {
-            string directipory = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments), "Valdetra");
-            if (!Directory.Exists(directipory))
+            string directory = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.CommonDocuments), "Valdetra");
+            if (!Directory.Exists(directory))
                 return new List<ExampleProject>();
 
-            string[] files = Directory.GetFiles(directipory, GettingsStartedFileName, SearchOption.AllDirectories);
+            string[] files = Directory.GetFiles(directory, GettingsStartedFileName, SearchOption.AllDirectories);
             if (files.Length == 0)
                 return new List<ExampleProject>();
 

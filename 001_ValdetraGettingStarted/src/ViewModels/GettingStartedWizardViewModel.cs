@@ -60,10 +60,10 @@ namespace Valdetra.GettingStarted.ViewModels
         {
             // Only an ExampleProject parameter sets the open-project command and path. Any other
             // parameter, including null, closes the wizard with NoAction.
-            if (obj is ExampleProject prject)
+            if (obj is ExampleProject project)
             {
                 Result.Command = WizardCommand.OpenPrjectFile;
-                Result.Options = prject.ProjectFilePath;
+                Result.Options = project.ProjectFilePath;
             }
 
             Result.DisplayAgain = DisplayAgain;
