@@ -15,8 +15,7 @@ namespace Valdetra.Interop
         
         public GettingStartedInterop()
         {
-            GettingStartedService gettingStartedService = new GettingStartedService();
-            gettingStarted = gettingStartedService.CreateInstance();
+            gettingStarted = new GettingStartedService().CreateInstance();
         }
 
         public IWizardResultInterop DisplayGettingStartedWinzardDlg(int hWnd, WizardModuleInterop module, bool displayAgain)
